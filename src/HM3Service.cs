@@ -237,6 +237,7 @@ namespace WinServiceHost
                         if (serviceHost != null)
                         {
                             serviceHost.Close();
+                            Trace.WriteLine(service.Name + " stopped");
                         }
                     }
                     else
@@ -248,6 +249,7 @@ namespace WinServiceHost
 
                         var serviceInstance = service.Service as IService;
                         serviceInstance.StopService();
+                        Trace.WriteLine(service.Name + " stopped");
                     }
                 }
                 catch (Exception e)
