@@ -123,7 +123,7 @@ namespace WinServiceHost
                 }
                 catch (Exception ex)
                 {
-                    Trace.WriteLine($"********* {DateTime.Now:dd-MM-yyyy hh:mm:ss} **********");
+                    Trace.WriteLine($"********* {DateTime.Now:dd-MM-yyyy HH:mm:ss} **********");
                     Trace.WriteLine(ex.Message);
                     // Logs every nested message, outermost first.
                     while (ex.InnerException != null)
@@ -248,8 +248,11 @@ namespace WinServiceHost
                         }
 
                         var serviceInstance = service.Service as IService;
-                        serviceInstance.StopService();
-                        Trace.WriteLine(service.Name + " stopped");
+                        if (serviceInstance != null)
+                        {
+                            serviceInstance.StopService();
+                            Trace.WriteLine(service.Name + " stopped");
+                        }
                     }
                 }
                 catch (Exception e)
@@ -273,7 +276,7 @@ namespace WinServiceHost
         /// </param>
         private static void LogException(string serviceName, bool onStart, Exception ex)
         {
-            Trace.WriteLine($"********* {DateTime.Now:dd-MM-yyyy hh:mm:ss} **********");
+            Trace.WriteLine($"********* {DateTime.Now:dd-MM-yyyy HH:mm:ss} **********");
             Trace.WriteLine($"Failed to {(onStart ? "start" : "stop")} service: {serviceName}");
             Trace.WriteLine(ex.Message);
             while (ex.InnerException != null)

@@ -24,7 +24,7 @@ namespace WinServiceHost
             // Only the innermost exception's stack trace is written; outer exceptions contribute
             // only their messages.
             Exception exception = ((Exception)e.ExceptionObject);
-            Trace.WriteLine(String.Format("********* {0:dd-MM-yyyy hh:mm:ss} **********", DateTime.Now));
+            Trace.WriteLine(String.Format("********* {0:dd-MM-yyyy HH:mm:ss} **********", DateTime.Now));
             Trace.WriteLine("Unhandled exception");
             Trace.WriteLine(exception.Message);
             while (exception.InnerException != null)
