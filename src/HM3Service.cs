@@ -97,9 +97,9 @@ namespace WinServiceHost
             // GetFullPath.
             Environment.CurrentDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-            ServicesSection sections = System.Configuration.ConfigurationManager.GetSection("services") as ServicesSection;
+            ServicesSection servicesSection = System.Configuration.ConfigurationManager.GetSection("services") as ServicesSection;
 
-            foreach (ServicesConfigurationElement service in sections.Services)
+            foreach (ServicesConfigurationElement service in servicesSection.Services)
             {
                 try
                 {
